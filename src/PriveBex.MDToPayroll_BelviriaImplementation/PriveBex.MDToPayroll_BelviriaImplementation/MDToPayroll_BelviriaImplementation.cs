@@ -76,7 +76,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                     attendance = queryResult2.Count().ToString();
                 }
 
-                result = attendance.ToString();
+                result = attendance;
 
             }
             catch (Exception e)
@@ -138,7 +138,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                       , SqlValue(personalData["EmployeeID"])
                                                       , SqlValue(personalData["Column1"])
                                                       , SqlValue(personalData["Column2"])
-                                                      , params1.ToString()
+                                                      , params1
                                                       );
                     queryResult = dbAccess.ExecuteToDictionary(pList, ref pOut, query, ref ErrMsg);
                     builder.Append(query);
@@ -163,7 +163,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                         , SqlValue(personalData["Column1"])
                                                         , SqlValue(personalData["Column2"])
                                                         , SqlValue(personalData["WorkScheduleType"])
-                                                        , params1.ToString()
+                                                        , params1
                                                         );
                         queryResult2 = dbAccess.ExecuteToDictionary(pList, ref pOut, query2, ref ErrMsg);
                         builder.Append(query2);
@@ -171,7 +171,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                         attendance = queryResult2.Count().ToString();
                     }
 
-                    result = attendance.ToString();
+                    result = attendance;
                 }
             }
             catch (Exception e)
@@ -233,7 +233,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                       , SqlValue(personalData["EmployeeID"])
                                                       , SqlValue(personalData["Column1"])
                                                       , SqlValue(personalData["Column2"])
-                                                      , params1.ToString()
+                                                      , params1
                                                       );
                     queryResult = dbAccess.ExecuteToDictionary(pList, ref pOut, query, ref ErrMsg);
                     builder.Append(query);
@@ -258,7 +258,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                         , SqlValue(personalData["Column1"])
                                                         , SqlValue(personalData["Column2"])
                                                         , SqlValue(personalData["WorkScheduleType"])
-                                                        , params1.ToString()
+                                                        , params1
                                                         );
                         queryResult2 = dbAccess.ExecuteToDictionary(pList, ref pOut, query2, ref ErrMsg);
                         builder.Append(query2);
@@ -266,7 +266,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                         attendance = queryResult2.Count().ToString();
                     }
 
-                    result = attendance.ToString();
+                    result = attendance;
                 }
             }
             catch (Exception e)
@@ -328,7 +328,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                       , SqlValue(personalData["EmployeeID"])
                                                       , SqlValue(personalData["Column1"])
                                                       , SqlValue(personalData["Column2"])
-                                                      , params1.ToString()
+                                                      , params1
                                                       );
                     queryResult = dbAccess.ExecuteToDictionary(pList, ref pOut, query, ref ErrMsg);
                     builder.Append(query);
@@ -353,7 +353,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                         , SqlValue(personalData["Column1"])
                                                         , SqlValue(personalData["Column2"])
                                                         , SqlValue(personalData["WorkScheduleType"])
-                                                        , params1.ToString()
+                                                        , params1
                                                         );
                         queryResult2 = dbAccess.ExecuteToDictionary(pList, ref pOut, query2, ref ErrMsg);
                         builder.Append(query2);
@@ -361,7 +361,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                         attendance = queryResult2.Count().ToString();
                     }
 
-                    result = attendance.ToString();
+                    result = attendance;
                 }
 
             }
@@ -415,11 +415,11 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 if (paramData != null)
                 {
                     string param = paramData["Value1"].ToString();
-                    paramsArray = param.ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                    paramsArray = param.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                     foreach (string item in paramsArray)
                     {
-                        if (personalData["PayrollGrade"].ToString() == item.ToString())
+                        if (personalData["PayrollGrade"].ToString() == item)
                         {
                             result2 = GetTotalAttendaceByType(personalData);
                         }
@@ -428,7 +428,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 }
 
 
-                result = result2.ToString();
+                result = result2;
             }
             catch (Exception e)
             {
@@ -599,11 +599,11 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 if (paramData != null)
                 {
                     string param = paramData["Value1"].ToString();
-                    paramsArray = param.ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                    paramsArray = param.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                     foreach (string item in paramsArray)
                     {
-                        if (personalData["PayrollGrade"].ToString() == item.ToString())
+                        if (personalData["PayrollGrade"].ToString() == item)
                         {
                             IMDToPayroll_Belviria iMD = new MDToPayroll_BelviriaImplementation();
                             result2 = GetTotalAttendaceByType2(personalData);
@@ -631,7 +631,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 queryResult2 = dbAccess.ExecuteToDictionary(pList2, ref pOut2, query2, ref ErrMsg);
                 if(queryResult2.Count() == 0)
                 {
-                    result = result2.ToString();
+                    result = result2;
                 }
                 else
                 {
@@ -831,11 +831,11 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 if (paramData != null)
                 {
                     string param = paramData["Value1"].ToString();
-                    paramsArray = param.ToString().Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                    paramsArray = param.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                     foreach (string item in paramsArray)
                     {
-                        if (personalData["PayrollGrade"].ToString() == item.ToString())
+                        if (personalData["PayrollGrade"].ToString() == item)
                         {
                             IMDToPayroll_Belviria iMD = new MDToPayroll_BelviriaImplementation();
                             result2 = GetTotalAttendaceByTypeWIFI(personalData);
@@ -863,7 +863,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 queryResult2 = dbAccess.ExecuteToDictionary(pList2, ref pOut2, query2, ref ErrMsg);
                 if (queryResult2.Count() == 0)
                 {
-                    result = result2.ToString();
+                    result = result2;
                 }
                 else
                 {
