@@ -116,15 +116,15 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 , SolreraDataAccess.User
                 , SolreraDataAccess.Password);
 
-                string params11 = " SELECT * FROM PCMEPGENPARAM WHERE Parameter = 'TTP_BELVIRIA_ATTDTYPE' ";
+                string paramQuery = " SELECT * FROM PCMEPGENPARAM WHERE Parameter = 'TTP_BELVIRIA_ATTDTYPE' ";
 
-                List<Dictionary<string, object>> params11Result = dbAccess.ExecuteToDictionary(pList, ref pOut, params11, ref ErrMsg);
-                builder.Append(params11);
+                List<Dictionary<string, object>> paramResult = dbAccess.ExecuteToDictionary(pList, ref pOut, paramQuery, ref ErrMsg);
+                builder.Append(paramQuery);
 
-                var param1Data = params11Result.FirstOrDefault();
-                if (param1Data != null)
+                var paramData = paramResult.FirstOrDefault();
+                if (paramData != null)
                 {
-                    string params1 = param1Data["Value1"].ToString();
+                    string attendanceTypes = paramData["Value1"].ToString();
 
                     string query = string.Format(@"SELECT  md19.* FROM    PHRPA0019 md19 
                                                         INNER JOIN PHRPA0125 md125 ON md19.EmployeeID = md125.EmployeeID 
@@ -138,7 +138,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                       , SqlValue(personalData["EmployeeID"])
                                                       , SqlValue(personalData["Column1"])
                                                       , SqlValue(personalData["Column2"])
-                                                      , params1
+                                                      , attendanceTypes
                                                       );
                     queryResult = dbAccess.ExecuteToDictionary(pList, ref pOut, query, ref ErrMsg);
                     builder.Append(query);
@@ -163,7 +163,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                         , SqlValue(personalData["Column1"])
                                                         , SqlValue(personalData["Column2"])
                                                         , SqlValue(personalData["WorkScheduleType"])
-                                                        , params1
+                                                        , attendanceTypes
                                                         );
                         queryResult2 = dbAccess.ExecuteToDictionary(pList, ref pOut, query2, ref ErrMsg);
                         builder.Append(query2);
@@ -211,15 +211,15 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 , SolreraDataAccess.User
                 , SolreraDataAccess.Password);
 
-                string params11 = " SELECT * FROM PCMEPGENPARAM WHERE Parameter = 'TTP_BELVIRIA_ATTDTYPE_TRANS' ";
+                string paramQuery = " SELECT * FROM PCMEPGENPARAM WHERE Parameter = 'TTP_BELVIRIA_ATTDTYPE_TRANS' ";
 
-                List<Dictionary<string, object>> params11Result = dbAccess.ExecuteToDictionary(pList, ref pOut, params11, ref ErrMsg);
-                builder.Append(params11);
+                List<Dictionary<string, object>> paramResult = dbAccess.ExecuteToDictionary(pList, ref pOut, paramQuery, ref ErrMsg);
+                builder.Append(paramQuery);
 
-                var param1Data = params11Result.FirstOrDefault();
-                if (param1Data != null)
+                var paramData = paramResult.FirstOrDefault();
+                if (paramData != null)
                 {
-                    string params1 = param1Data["Value1"].ToString();
+                    string attendanceTypes = paramData["Value1"].ToString();
 
                     string query = string.Format(@"SELECT  md19.* FROM    PHRPA0019 md19 
                                                         INNER JOIN PHRPA0125 md125 ON md19.EmployeeID = md125.EmployeeID 
@@ -233,7 +233,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                       , SqlValue(personalData["EmployeeID"])
                                                       , SqlValue(personalData["Column1"])
                                                       , SqlValue(personalData["Column2"])
-                                                      , params1
+                                                      , attendanceTypes
                                                       );
                     queryResult = dbAccess.ExecuteToDictionary(pList, ref pOut, query, ref ErrMsg);
                     builder.Append(query);
@@ -258,7 +258,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                         , SqlValue(personalData["Column1"])
                                                         , SqlValue(personalData["Column2"])
                                                         , SqlValue(personalData["WorkScheduleType"])
-                                                        , params1
+                                                        , attendanceTypes
                                                         );
                         queryResult2 = dbAccess.ExecuteToDictionary(pList, ref pOut, query2, ref ErrMsg);
                         builder.Append(query2);
@@ -306,15 +306,15 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                 , SolreraDataAccess.User
                 , SolreraDataAccess.Password);
 
-                string params11 = " SELECT * FROM PCMEPGENPARAM WHERE Parameter = 'TTP_BELVIRIA_ATTDTYPE_WIFI' ";
+                string paramQuery = " SELECT * FROM PCMEPGENPARAM WHERE Parameter = 'TTP_BELVIRIA_ATTDTYPE_WIFI' ";
 
-                List<Dictionary<string, object>> params11Result = dbAccess.ExecuteToDictionary(pList, ref pOut, params11, ref ErrMsg);
-                builder.Append(params11);
+                List<Dictionary<string, object>> paramResult = dbAccess.ExecuteToDictionary(pList, ref pOut, paramQuery, ref ErrMsg);
+                builder.Append(paramQuery);
 
-                var param1Data = params11Result.FirstOrDefault();
-                if (param1Data != null)
+                var paramData = paramResult.FirstOrDefault();
+                if (paramData != null)
                 {
-                    string params1 = param1Data["Value1"].ToString();
+                    string attendanceTypes = paramData["Value1"].ToString();
 
                     string query = string.Format(@"SELECT  md19.* FROM    PHRPA0019 md19 
                                                         INNER JOIN PHRPA0125 md125 ON md19.EmployeeID = md125.EmployeeID 
@@ -328,7 +328,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                       , SqlValue(personalData["EmployeeID"])
                                                       , SqlValue(personalData["Column1"])
                                                       , SqlValue(personalData["Column2"])
-                                                      , params1
+                                                      , attendanceTypes
                                                       );
                     queryResult = dbAccess.ExecuteToDictionary(pList, ref pOut, query, ref ErrMsg);
                     builder.Append(query);
@@ -353,7 +353,7 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                                                         , SqlValue(personalData["Column1"])
                                                         , SqlValue(personalData["Column2"])
                                                         , SqlValue(personalData["WorkScheduleType"])
-                                                        , params1
+                                                        , attendanceTypes
                                                         );
                         queryResult2 = dbAccess.ExecuteToDictionary(pList, ref pOut, query2, ref ErrMsg);
                         builder.Append(query2);
