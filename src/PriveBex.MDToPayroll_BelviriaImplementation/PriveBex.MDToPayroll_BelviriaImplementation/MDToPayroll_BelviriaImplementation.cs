@@ -605,7 +605,6 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                     {
                         if (personalData["PayrollGrade"].ToString() == item)
                         {
-                            IMDToPayroll_Belviria iMD = new MDToPayroll_BelviriaImplementation();
                             result2 = GetTotalAttendaceByType2(personalData);
                         }
                     }
@@ -837,7 +836,6 @@ namespace PriveBex.MDToPayroll_BelviriaImplementation
                     {
                         if (personalData["PayrollGrade"].ToString() == item)
                         {
-                            IMDToPayroll_Belviria iMD = new MDToPayroll_BelviriaImplementation();
                             result2 = GetTotalAttendaceByTypeWIFI(personalData);
                         }
                     }
